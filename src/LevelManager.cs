@@ -147,8 +147,8 @@ public class LevelManager : MonoBehaviour {
 		
 		EndRaceGUIContainer = GameObject.Find("EndRaceGUI");
 		
-		objrestart = GameObject.Find("restart");
-		objreturn = GameObject.Find("return");
+		BtRestart = objrestart = GameObject.Find("restart");
+		BtGarage = objreturn = GameObject.Find("return");
 		ArkPointsTEXT = (GameObject.Find("ArkPoints").GetComponent (typeof(EasyFontTextMesh))) as EasyFontTextMesh; 
 		DriftPointsTEXT = (GameObject.Find("DriftPoints").GetComponent (typeof(EasyFontTextMesh))) as EasyFontTextMesh; 
 		LevelScoreTEXT = (GameObject.Find("LevelScore").GetComponent (typeof(EasyFontTextMesh))) as EasyFontTextMesh;
@@ -398,9 +398,9 @@ public class LevelManager : MonoBehaviour {
 		
 		yield return new WaitForSeconds(2f);
 		
-		// The Air time line shows TotalAirTime * 10, but this sum adds PackFounded * 10. Example:
-		// score 500, 3 arks and PackFounded 0 gives 500 + 300 + 0 = 800.
-		int levelScore = score + ArkCollected*100 + PackFounded*10;
+		// The sum pays what the lines show. Example: score 500, 3 arks and 20 air time gives
+		// 500 + 300 + 200 = 1000.
+		int levelScore = score + ArkCollected*100 + TotalAirTime*10;
 		
 		LevelScoreTEXT.gameObject.SetActive(true);
 		LevelScoreTEXT.Text="Level score\n" + levelScore ;
