@@ -435,7 +435,6 @@ public class LevelManager : MonoBehaviour {
 		// Marks the level after this one as unlocked; levelStars must hold at least inlevel + 2
 		// entries.
 		GameManager.levelStars[GameManager.inlevel + 1 ] = 1;
-		GameManager.saveProgress();
 		showContinueBT();
 		
 		// A leaderboard entry is sent only when the result beats the stored best for this level.
@@ -532,6 +531,7 @@ public class LevelManager : MonoBehaviour {
 			
 			
 		}
+		GameManager.saveProgress();
 		StopCoroutine("DelayedScoreShow");
 	}
 	
