@@ -18,8 +18,10 @@ public static class Example {
 		foreach (string button in args.Skip(1).DefaultIfEmpty("start")) Touch(button);
 		Play(0.2f);
 		LevelManager level = StartLevel(args.Length > 0 ? int.Parse(args[0]) : 1);
-		Drive(level);
 		cGameManager gm = Manager();
+		GameObject map = Object.FindObjectsOfType<GameObject>().First(g => g.name.StartsWith("map"));
+		Console.WriteLine("level " + gm.inlevel + ": " + map.name + ", mod " + level.mod + ", car " + (Network.instantiated.Count > 0 ? "network-instantiated" : "local"));
+		Drive(level);
 		Console.WriteLine("money " + gm.money + ", best score " + gm.levelscore[gm.inlevel]);
 		foreach (KeyValuePair<string, int> p in PlayerPrefs.saved.Where(p => p.Value != 0)) Console.WriteLine("saved " + p.Key + " = " + p.Value);
 	}

@@ -164,7 +164,6 @@ public class Jobs {
 		Assert.Equal("999klm", Label("speed"));
 		Assert.Equal("0$", Label("score"));
 
-		Example.Play(1); // on the ground: no air time
 		car.transform.position = new Vector3(0, 3, 0);
 		Example.Play(0.4f);
 		Assert.Equal(0, level.AirTimeBonus);
