@@ -84,6 +84,7 @@ public static class Example {
 		manager.AddComponent<NetworkView>();
 		EngineHost.Prefab("GameManager", manager);
 		EngineHost.Scene("Menu", MenuScene);
+		EngineHost.Scene("CarSelect", () => { }); // its scripts are not part of this code
 		EngineHost.Scene("mylevel", LevelScene);
 	}
 
