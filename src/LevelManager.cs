@@ -362,7 +362,7 @@ public class LevelManager : MonoBehaviour {
 		PackFoundedTEXT.gameObject.SetActive(false);
 		TotalMoneyTEXT.gameObject.SetActive(false);
 		
-		StartCoroutine ("DelayedScoreShow" , 1f);
+		StartCoroutine ("DelayedScoreShow");
 		
 		
 	}

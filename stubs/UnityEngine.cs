@@ -125,7 +125,12 @@ namespace UnityEngine {
 			EngineHost.timers.RemoveAll(t => t.owner == this && t.name == methodName);
 		}
 		public void StartCoroutine(IEnumerator routine) { EngineHost.Start(this, null, routine); }
-		public void StartCoroutine(string methodName, object value) {
+		// As the engine does, a value given to a method that takes none is an error and starts nothing.
+		public void StartCoroutine(string methodName, object value = null) {
+			if (value != null && GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetParameters().Length == 0) {
+				Debug.Log("Failed to call function " + methodName + ": it takes no parameter");
+				return;
+			}
 			EngineHost.Start(this, methodName, (IEnumerator)EngineHost.Call(this, methodName, value));
 		}
 		public void StopCoroutine(string methodName) {
