@@ -96,15 +96,12 @@ public static class Example {
 
 	static void MenuScene() {
 		Obj("Menu").AddComponent<Menu>();
-		Obj("light");
 		Obj("start", Obj("solo"), "Player");
 		foreach (string name in new[] { "1", "facebook", "twiter", "chart", "admob", "more", "promo", "blue", "rate", "heyzap" }) Obj(name, null, "Player");
 		GameObject multi = Obj("multimenu");
 		Obj("create", multi, "Player");
 		Obj("join", multi, "Player");
-		GameObject info = Obj("info", multi, "Player");
-		info.AddComponent<Collider>();
-		info.AddComponent<EasyFontTextMesh>();
+		Obj("info", multi, "Player").AddComponent<Collider>();
 	}
 
 	static void LevelScene() {

@@ -109,8 +109,7 @@ public class LevelManager : MonoBehaviour {
 			if(i == GameManager.inlevel){
 				continue;
 			}
-			GameObject add = target[i-1];
-			add.SetActive(false);
+			target[i-1].SetActive(false);
 				
 		}
 			
@@ -345,11 +344,9 @@ public class LevelManager : MonoBehaviour {
 	public void showResults(){
 		
 		CancelInvoke("Clock");
-		GameObject resultgui = GameObject.Find("Mobile");
-		resultgui.SetActive(false);
+		GameObject.Find("Mobile").SetActive(false);
 		
-		GameObject resultgui2 = GameObject.Find("BaseGui");
-		resultgui2.gameObject.SetActive(false);
+		GameObject.Find("BaseGui").SetActive(false);
 		
 		carmov.enabled = false;
 		EndRaceGUIContainer.gameObject.SetActive(true);

@@ -82,7 +82,6 @@ public class Menu : MonoBehaviour {
 		}
 		
 		
-		GameObject lightmenu = GameObject.Find("light");
 	
 	}
 	
@@ -112,7 +111,6 @@ public class Menu : MonoBehaviour {
 
 		
 		for(int i = 0; i<bouton.Length;i++){
-			GameObject ok = bouton[i];
 			int rX = Random.Range(-10,20);
 			int rY = Random.Range(-10,20);
 			
@@ -189,7 +187,6 @@ public class Menu : MonoBehaviour {
 					GameObject.Find("info").collider.enabled = false;
 					
 				}else if(gesture.pickObject.name == "info"){
-					EasyFontTextMesh Message = (GameObject.Find("info").GetComponent (typeof(EasyFontTextMesh))) as EasyFontTextMesh;
 					
 					
 					Debug.Log("ready");
