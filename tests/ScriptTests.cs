@@ -1,5 +1,5 @@
-// One test a job, through the scripts as the example joins them. The engine stand-in's scene is static, so the
-// tests run one at a time and each starts from a cleared engine.
+// What the menu, the level and the loader do, through the scripts as the example joins them. The engine
+// stand-in's scene is static, so the tests run one at a time and each starts from a cleared engine.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -8,8 +8,8 @@ using Object = UnityEngine.Object;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class Jobs {
-	public Jobs() {
+public class ScriptTests {
+	public ScriptTests() {
 		EngineHost.Reset();
 		Example.Register();
 	}
